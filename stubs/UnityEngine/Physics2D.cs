@@ -82,7 +82,6 @@ namespace UnityEngine
 
     public enum ForceMode2D
     {
-        Force,
         Impulse
     }
 
@@ -91,11 +90,10 @@ namespace UnityEngine
         internal static readonly List<Rigidbody2D> all = new List<Rigidbody2D>();
         public Vector2 velocity;
         public float mass = 1;
-        public float gravityScale = 1;
 
         public void AddForce(Vector2 force, ForceMode2D mode)
         {
-            velocity += force * (mode == ForceMode2D.Impulse ? 1 / mass : Time.deltaTime / mass);
+            velocity += force * (1 / mass);
         }
 
         internal override void Added()
@@ -108,7 +106,7 @@ namespace UnityEngine
         {
             foreach (Rigidbody2D body in all.Where(b => b.gameObject.inScene && b.gameObject.activeInHierarchy).ToArray())
             {
-                body.velocity.y -= 9.81f * body.gravityScale * deltaTime;
+                body.velocity.y -= 9.81f * deltaTime;
                 // Short moves, so that no step passes through a whole cell.
                 int steps = (int)MathF.Ceiling(Math.Max(Math.Abs(body.velocity.x), Math.Abs(body.velocity.y)) * deltaTime / 0.25f);
                 for (int i = 0; i < steps; i++)
