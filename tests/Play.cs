@@ -15,14 +15,15 @@ public static class Play
         scene = Scene.Build(1);
         // Outside play, the editor's gizmos drop the last scene's grid.
         scene.world.SendMessage("OnDrawGizmos");
-        while (Astar.nodes == null) Application.Frame(1 / 60f);
+        // Ten columns a frame: the world is whole within half a second, before anyone lands.
+        Run(0.5f);
         if (flat)
         {
             for (int x = 30; x <= 70; x++)
                 for (int y = 60; y < 80; y++) WorldManager.SetBlock(x, y, y < 70 ? "stone" : "air", true);
             Astar.CreateGrid();
         }
-        Run(2);
+        Run(1.5f);
         scene.camera.SendMessage("OnValidate");
         return scene;
     }
