@@ -123,7 +123,9 @@ public class GameTests
         Slot slot = PlayerInventory.Instance.slots[0];
         Assert.Equal(("stone", 1, "1"), (slot.actualId, slot.actualQuantity, slot.quantityText.text));
         Assert.Same(ItemAtlas.GetItem("stone").sprite, slot.itemImage.sprite);
-        Assert.True(WorldManager.world[52, 69].particleSystem.isPlaying);
+        ParticleSystem particles = WorldManager.world[52, 69].particleSystem;
+        Assert.True(particles.isPlaying);
+        Assert.Equal(BlockAtlas.GetBlock("stone").color, particles.main.startColor);
         Assert.False(interaction.tooltip.activeSelf);
     }
 
