@@ -59,7 +59,8 @@ public class WorldGeneration : MonoBehaviour
                 WorldManager.SetBlock(x, y, BiomeAtlas.Instance.biomes[0].GetBlock(y, yMax).id, true);
             }
             
-            WorldManager.SetBlock(x, yMax, BiomeAtlas.Instance.biomes[0].GetProp(propsMap[x]).id, true);
+            // A surface at the world's top row or above has no room for a prop.
+            if (yMax < worldHeight) WorldManager.SetBlock(x, yMax, BiomeAtlas.Instance.biomes[0].GetProp(propsMap[x]).id, true);
 
             chunkFilled++;
             if (chunkFilled >= chunkSize)

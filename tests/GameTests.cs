@@ -33,6 +33,13 @@ public class GameTests
             Assert.Equal(0, body.GetComponent<Rigidbody2D>().velocity.y);
             Assert.True(At(Mathf.FloorToInt(body.transform.position.x), Mathf.FloorToInt(body.transform.position.y) - 1).collision);
         }
+
+        // Hills higher than the world are cut at its top.
+        scene = Scene.Build(1);
+        scene.world.GetComponent<WorldGeneration>().worldHeight = 66;
+        Run(0.5f);
+        Assert.Equal(66, Astar.nodes.GetLength(1));
+        Assert.False(scene.information.activeSelf);
     }
 
     [Fact]
