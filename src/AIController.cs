@@ -58,11 +58,11 @@ public class AIController : MonoBehaviour
 
     /// <summary>
     /// Ticking findPath in the inspector runs one search. FindPath clears the flag, so it acts like
-    /// a button.
+    /// a button. Without a grid, as outside play mode, the tick stays and nothing is searched.
     /// </summary>
     private void OnValidate()
     {
-        if (findPath)
+        if (findPath && Astar.nodes != null)
         {
             FindPath();
         }
@@ -121,14 +121,15 @@ public class AIController : MonoBehaviour
 
     /// <summary>
     /// A valid target is a walkable cell with a non-walkable cell directly below it, meaning a spot
-    /// the creature can stand on. Each miss picks a new random cell.
+    /// the creature can stand on. Each miss picks a new random cell, and after 1000 misses there is
+    /// no target: null.
     /// </summary>
-    private Astar.Node FindRandomTarget()
+    private Astar.Node FindRandomTarget(int misses = 0)
     {
         // The offset is relative to the creature's cell. For example, position (10.7, 4.2) with
         // offset (-2, 1) gives cell (8, 5).
         Vector2Int randomGridPos = GetRandomGridPosition() + new Vector2Int(Mathf.FloorToInt(transform.position.x), Mathf.FloorToInt(transform.position.y));
-        if (randomGridPos.x >= 0 && randomGridPos.x < Astar.nodes.GetLength(0) && randomGridPos.y >= 0 && randomGridPos.y < Astar.nodes.GetLength(1))
+        if (randomGridPos.x >= 0 && randomGridPos.x < Astar.nodes.GetLength(0) && randomGridPos.y > 0 && randomGridPos.y < Astar.nodes.GetLength(1))
         {
             if (Astar.nodes[randomGridPos.x, randomGridPos.y].walkable && !Astar.nodes[randomGridPos.x, randomGridPos.y - 1].walkable)
             {
@@ -136,14 +137,15 @@ public class AIController : MonoBehaviour
             }
         }
 
-        return FindRandomTarget();
+        if (misses >= 1000) return null;
+        return FindRandomTarget(misses + 1);
     }
 
     private void FindPath()
     {
         Astar.Node targetNode= FindRandomTarget();
         findPath = false;
-        path = Astar.FindPath(transform.position, new Vector2(targetNode.gridX, targetNode.gridY));
+        path = targetNode == null ? new List<Astar.Node>() : Astar.FindPath(transform.position, new Vector2(targetNode.gridX, targetNode.gridY));
 
         if (path.Count <= 0)
         {

@@ -241,6 +241,17 @@ public class GameTests
         scene.creature.SendMessage("OnValidate");
         Assert.False(ai.findPath);
         Assert.NotEqual(0, ai.direction);
+
+        // No spot to stand on within the radius, in the air or on the bottom row: no path.
+        ai.searchRadius = 0;
+        WorldManager.SetBlock(50, 0, "air");
+        foreach (float y in new[] { 95.5f, 0.5f })
+        {
+            scene.creature.transform.position = new Vector3(50.5f, y, 0);
+            ai.findPath = true;
+            scene.creature.SendMessage("OnValidate");
+            Assert.Equal(0, ai.direction);
+        }
     }
 
     [Fact]
