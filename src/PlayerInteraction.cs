@@ -46,9 +46,9 @@ public class PlayerInteraction : MonoBehaviour
         Vector2 mousePosition = cam.ScreenToWorldPoint(Input.mousePosition);
         // Snaps to the nearest cell centre. For example, 3.2 becomes round(3.7) - .5, which is
         // 3.5.
-        Vector2 t2 = new Vector2(Mathf.Round(mousePosition.x + .5f) - .5f, Mathf.Round(mousePosition.y + .5f) - .5f);
+        Vector2 targetCursorPosition = new Vector2(Mathf.Round(mousePosition.x + .5f) - .5f, Mathf.Round(mousePosition.y + .5f) - .5f);
 
-        cursor.transform.position = Vector2.Lerp(actualCursorPosition, t2, cursorLerping * Time.deltaTime);
+        cursor.transform.position = Vector2.Lerp(actualCursorPosition, targetCursorPosition, cursorLerping * Time.deltaTime);
 
 
         if (Input.GetKeyDown(KeyCode.LeftShift))
