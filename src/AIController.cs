@@ -167,15 +167,15 @@ public class AIController : MonoBehaviour
 
     private void GroundCheck()
     {
-        isGrounded = (bool) Physics2D.OverlapBox(groundCheckPoint.position, groundCheckSize, 0f, groundLayer);
+        isGrounded = Physics2D.OverlapBox(groundCheckPoint.position, groundCheckSize, 0f, groundLayer);
     }
     
     private void WallCheck()
     {
         if(direction == 1)
-            touchWall = (bool) Physics2D.OverlapBox(wallCheckPoint.position, wallCheckSize, 0f, groundLayer);
+            touchWall = Physics2D.OverlapBox(wallCheckPoint.position, wallCheckSize, 0f, groundLayer);
         else
-            touchWall = (bool) Physics2D.OverlapBox(new Vector2(-wallCheckPoint.position.x + 2*transform.position.x, wallCheckPoint.position.y), wallCheckSize, 0f, groundLayer);
+            touchWall = Physics2D.OverlapBox(new Vector2(-wallCheckPoint.position.x + 2*transform.position.x, wallCheckPoint.position.y), wallCheckSize, 0f, groundLayer);
     }
 
     Vector2Int GetRandomGridPosition()

@@ -68,7 +68,7 @@ public class PlayerController : MonoBehaviour
     void GroundCheck()
     {
         // The collider result converts to true when anything on groundLayer overlaps.
-        isGrounded = (bool)Physics2D.OverlapBox(groundCheckPoint.position, groundCheckSize, 0f, groundLayer);
+        isGrounded = Physics2D.OverlapBox(groundCheckPoint.position, groundCheckSize, 0f, groundLayer);
     }
 
     private void OnDrawGizmos()

@@ -66,7 +66,7 @@ public class WorldGeneration : MonoBehaviour
             if (chunkFilled >= chunkSize)
             {
                 chunkFilled = 0;
-                informationSlider.fillAmount = (float)x / (float)worldSize; 
+                informationSlider.fillAmount = (float)x / worldSize; 
                 yield return null;
             }
         }
