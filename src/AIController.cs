@@ -183,8 +183,7 @@ public class AIController : MonoBehaviour
         // Rounded offsets lie within about searchRadius cells in any direction, including up and
         // down.
         Vector2 randomPos = Random.insideUnitCircle * searchRadius;
-        Vector2Int randomGridPos = new Vector2Int(Mathf.RoundToInt(randomPos.x), Mathf.RoundToInt(randomPos.y));
-        return randomGridPos;
+        return new Vector2Int(Mathf.RoundToInt(randomPos.x), Mathf.RoundToInt(randomPos.y));
     }
 
     private void OnDrawGizmos()
